@@ -15,6 +15,7 @@ public class GameSetting : GCService
     protected override void OnAppStart(GCPlay sender)
     {
         base.OnAppStart(sender);
-        
+        CAudio.SetPlaylistVolume(MusicVolume.Value);
+        CAudio.SetSoundVolume(SoundVolume.Value);
     }
 }

@@ -16,9 +16,9 @@ public class OptionScene : GCObject
     protected override void Awake()
     {
         base.Awake();
-        RegisterEvent<GameEvents, SceneLoader>(GameEvents.SceneActived, OnSceneActived);
+        RegisterEvent<GameEvents, object>(GameEvents.SceneActived, OnSceneActived);
     }
-    void OnSceneActived(SceneLoader sceneLoader)
+    void OnSceneActived(object sender)
     {
         GAdsManager.Ads.ShowBanner();
     }
@@ -74,5 +74,6 @@ public class OptionScene : GCObject
         // This hides the banner that OnSceneActived showed, so it does not stay up over the next
         // scene.
         GAdsManager.Ads.HideBanner();
+        base.OnDestroy();
     }
 }

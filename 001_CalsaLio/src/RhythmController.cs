@@ -36,7 +36,7 @@ public class RhythmConfig
     public float delayStart = 3;
     public float minHitZone = -0.5f;
     public float maxHitZone = 0.5f;
-    public float minYToRecycle = 3;
+    public float minYToRecycle = -3;
     public float recycleDelayTime = 1f;
 }
 

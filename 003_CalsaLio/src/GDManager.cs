@@ -115,6 +115,8 @@ public class GDManager
 	/// </summary>
 	static void DownloadQueue_Completed (bool obj)
 	{
+		// The spent job is dropped, as ClearQueue does, so the next StartDownload builds a fresh one.
+		_queueJob = null;
 		IList<string> removed = new List<string>();
 		foreach(KeyValuePair<string,GDHandler> dow in _listDownload)
 		{
