@@ -193,7 +193,7 @@ public class RhythmTool
         float[] flux = new float[n];
         for (int i = 0; i < n; i++)
         {
-            flux[i] = i > 0 ? Math.Max(0f, magnitude[i] - magnitude[i - 1]) : 0f;
+            flux[i] = Math.Max(0f, magnitude[i] - (i > 0 ? magnitude[i - 1] : 0f));
             frames[i].magnitudeSmooth = Mean(magnitude, i - Smoothing, i + Smoothing);
         }
         for (int i = 0; i < n; i++)
