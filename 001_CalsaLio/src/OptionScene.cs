@@ -71,9 +71,9 @@ public class OptionScene : GCObject
 
     protected override void OnDestroy()
     {
+        base.OnDestroy();
         // This hides the banner that OnSceneActived showed, so it does not stay up over the next
         // scene.
         GAdsManager.Ads.HideBanner();
-        base.OnDestroy();
     }
 }
