@@ -109,6 +109,7 @@ public class RhythmController : GCService
 
         ClearLines();
         enabled = true;
+        IsPaused = false;
 
         _listNodes = new List<FrameNode>();
         _lastFrameIndex = 0;
