@@ -1,4 +1,3 @@
-using System.IO;
 using CalsaLio;
 using UnityEngine;
 using Xunit;
