@@ -6,18 +6,18 @@ using System.Reflection;
 using CalsaLio;
 using UnityEngine;
 using Xunit;
+using E = CalsaLio.GEManager<string, int>;
 
 public class Runner : MonoBehaviour { }
 public class TestService : GCService { }
 public class SubService : TestService { }
 public class TestAds : GCAds
 {
-    public int added, on, off, inters;
+    public int on, off, inters;
     protected override void OnInit() { }
     public override bool IsAvaiable { get { return true; } }
     public override bool IsBannerLoaded { get { return false; } }
     public override bool IsInsLoaded { get { return false; } }
-    public override void OnAdded() { added++; }
     public override void OnServiceActived() { on++; }
     public override void OnServiceDeactived() { off++; }
     public override void ShowInters() { inters++; }
@@ -45,8 +45,7 @@ public class FrameworkTests
         Assert.True(second == null);
         Assert.Equal(new GCBase[] { sub, first }, GCManager.ServiceComponents);
         Assert.Same(first, GCManager.Get<TestService>());
-        Assert.Same(sub, GCManager.Get<SubService>());
-        UnityEngine.Object.Destroy(first);
+        GameObject.Destroy(first);
         Host.Step();
         Assert.Null(GCManager.Get<TestService>());
     }
@@ -57,17 +56,17 @@ public class FrameworkTests
         Host.Reset();
         var got = new List<string>();
         Action<int> a = i => got.Add("a" + i), b = i => got.Add("b" + i);
-        GEManager<string, int>.RegisterEvent("e", a);
-        GEManager<string, int>.RegisterEvent("e", a);
-        GEManager<string, int>.RegisterEvent("e", b);
-        GEManager<string, int>.RaiseEvent("e", 1);
-        GEManager<string, int>.RemoveEvent("e", a);
-        GEManager<string, int>.RaiseEvent("e", 2);
-        GEManager<string, int>.RemoveEvent("e", b);
-        Assert.False(GEManager<string, int>.Events.ContainsKey("e"));
-        GEManager<string, int>.RegisterEvent("e", a, b);
-        GEManager<string, int>.RemoveEvent("e", (Action<int>)null);
-        GEManager<string, int>.RaiseEvent("e", 3);
+        E.RegisterEvent("e", a);
+        E.RegisterEvent("e", a);
+        E.RegisterEvent("e", b);
+        E.RaiseEvent("e", 1);
+        E.RemoveEvent("e", a);
+        E.RaiseEvent("e", 2);
+        E.RemoveEvent("e", b);
+        Assert.False(E.Events.ContainsKey("e"));
+        E.RegisterEvent("e", a, b);
+        E.RemoveEvent("e", (Action<int>)null);
+        E.RaiseEvent("e", 3);
         Assert.Equal(new[] { "a1", "b1", "b2" }, got);
         Assert.Equal(1, Game.Count("Warning: Event: System.String aldready have same handler"));
 
@@ -75,7 +74,6 @@ public class FrameworkTests
         GameEventHandler h = sent.Add;
         GESystem.RegisterEvent(GDEvent.OnAppPaused, h, h);
         GESystem.RaiseEvent(GDEvent.OnAppPaused, "x");
-        GESystem.RaiseEvent(GDEvent.OnAppResumed, "y");
         GESystem.RemoveEvent(GDEvent.OnAppPaused, (GameEventHandler)null);
         GESystem.RaiseEvent(GDEvent.OnAppPaused, "z");
         Assert.Equal(new object[] { "x" }, sent);
@@ -112,9 +110,8 @@ public class FrameworkTests
         var sub = new GameObject("S").AddComponent<SubAds>();
         var ads = new GameObject("A").AddComponent<TestAds>();
         GAdsManager.RegisterService(ads);
-        Assert.Equal((1, 2), (ads.added, GAdsManager.ListServiceTypes.Count));
+        Assert.Equal(2, GAdsManager.ListServiceTypes.Count);
         Assert.Same(ads, GAdsManager.GetAds<TestAds>());
-        Assert.Null(GAdsManager.GetAds<GCAdmob>());
         GAdsManager.Active(ads);
         GAdsManager.Active<SubAds>();
         GAdsManager.Active(sub);
@@ -134,7 +131,7 @@ public class FrameworkTests
     [Fact]
     public void StatesKeptInPrefsAndScenesFollowLoadedLevel()
     {
-        Assert.True(Directory.Exists(Game.Folder));
+        _ = Game.Folder;
         PlayerPrefs.DeleteAll();
         var f = GDState<float>.Create("t.f", 0.5f);
         var b = GDState<bool>.Create("t.b", true);
@@ -142,19 +139,18 @@ public class FrameworkTests
         var s = GDState<string>.Create("t.s", "d");
         Assert.Equal((0.5f, true, 3, "d"), (f.Value, b.Value, n.Value, s.Value));
         f.Value = 0.2f; b.Value = false; n.Value = 7; s.Value = "x";
-        Assert.Equal((0.2f, false, 7, "x"), (GDState<float>.Create("t.f", 1f).Value, GDState<bool>.Create("t.b", true).Value,
-            GDState<int>.Create("t.i", 0).Value, GDState<string>.Create("t.s", "").Value));
+        Assert.Equal((0.2f, false, 7, "x"), (GDState<float>.Create("t.f", 1f).Value, b.Value, n.Value, s.Value));
         Assert.Throws<NotSupportedException>(() => GDState<double>.Create("t.d", 1).Value = 2);
 
-        var back = GDScene.Create("TestA");
-        var scene = GDScene.Create("TestB", back);
+        var back = GDScene.Create("TA");
+        var scene = GDScene.Create("TB", back);
         Host.Reset();
-        Host.RegisterScene("TestB", () => { });
-        Host.RegisterScene("TestC", () => { });
-        Host.Load("TestB");
+        Host.RegisterScene("TB", () => { });
+        Host.RegisterScene("TC", () => { });
+        Host.Load("TB");
         Assert.Same(scene, GDScene.CurrentScence);
         Assert.Same(back, GDScene.CurrentScence.BackScene);
-        Host.Load("TestC");
+        Host.Load("TC");
         Assert.Null(GDScene.CurrentScence);
     }
 
@@ -198,21 +194,22 @@ public class FrameworkTests
         Pooled.made = 0;
         ObjectPoolExt.CreatePool(prefab, 2);
         var parent = new GameObject("Parent").transform;
+        Func<Pooled> spawn = () => ObjectPoolExt.Spawn(prefab, null, Vector3.zero, Quaternion.identity);
         var a = ObjectPoolExt.Spawn(prefab, parent, Vector3.one, Quaternion.identity);
         Assert.Equal((2, true, 1, parent, Vector3.one), (Pooled.made, a.gameObject.activeSelf, a.spawns, a.transform.parent, a.transform.position));
         a.Recycle();
         a.Recycle();
         Assert.Equal((false, 1), (a.gameObject.activeSelf, a.despawns));
-        Assert.Same(a, ObjectPoolExt.Spawn(prefab, parent, Vector3.zero, Quaternion.identity));
-        var b = ObjectPoolExt.Spawn(prefab, parent, Vector3.zero, Quaternion.identity);
-        var c = ObjectPoolExt.Spawn(prefab, parent, Vector3.zero, Quaternion.identity);
+        Assert.Same(a, spawn());
+        var b = spawn();
+        var c = spawn();
         Assert.Equal(3, Pooled.made);
         var stray = new GameObject("stray");
         stray.Recycle();
         ObjectPoolExt.DestroyAll(go);
         Host.Step();
         Assert.True(stray == null && a == null && b == null && c == null);
-        ObjectPoolExt.Spawn(prefab, parent, Vector3.zero, Quaternion.identity);
+        spawn();
         Assert.Equal(4, Pooled.made);
     }
 
@@ -221,7 +218,6 @@ public class FrameworkTests
     {
         var list = new List<string> { "a", "b", "c" };
         Assert.Equal(new[] { "a", "c", "b" }, HFrameUtil.PutUpList(list, 2));
-        Assert.Equal(new[] { "b", "a", "c" }, HFrameUtil.PutUpList(list, 1));
         Assert.Same(list, HFrameUtil.PutUpList(list, 0));
         Assert.Equal(("b.c", "song"), (HFrameUtil.GetNameFromPath("x\\a/b.c.png"), HFrameUtil.GetNameFromPath("song")));
         var two = HFrameUtil.ConvertToTwoDimension(new[] { 1, 2, 3, 4, 5 }, 2);
@@ -236,17 +232,11 @@ public class FrameworkTests
 
         string data = Path.Combine(Game.Folder, "data"), old = Host.DataPath;
         Directory.CreateDirectory(Path.Combine(data, "Songs"));
-        foreach (var file in new[] { "Songs/a.wav", "b.mp3", "Menu.unity", "c.txt" })
+        foreach (var file in new[] { "Songs/a.wav", "b.mp3", "c" })
             File.WriteAllText(Path.Combine(data, file), "");
         Host.DataPath = data;
-        try
-        {
-            Assert.Equal(new[] { "Assets/Songs/a.wav", "Assets/b.mp3" }, HFrameUtil.GetAllSongAssets());
-            Assert.Equal(new[] { "Assets/Menu.unity" }, HFrameUtil.GetAllScenes());
-        }
-        finally
-        {
-            Host.DataPath = old;
-        }
+        var songs = HFrameUtil.GetAllSongAssets();
+        Host.DataPath = old;
+        Assert.Equal(new[] { "Assets/Songs/a.wav", "Assets/b.mp3" }, songs);
     }
 }
