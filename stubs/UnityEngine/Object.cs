@@ -118,7 +118,7 @@ namespace UnityEngine
     {
         public static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             return IsSerializableType(f.FieldType);
         }
@@ -139,7 +139,7 @@ namespace UnityEngine
 
         public static bool IsSerializableClass(Type t)
         {
-            return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsValueType && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t)
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsValueType && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t)
                 && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
                 && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
