@@ -48,21 +48,8 @@ namespace UnityEngine
                 if (store == null || folder != storeFolder)
                 {
                     storeFolder = folder;
-                    store = null;
                     string file = Path.Combine(folder, "playerprefs.json");
-                    try
-                    {
-                        if (File.Exists(file))
-                            store = JsonSerializer.Deserialize<Store>(File.ReadAllText(file), options);
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogWarning("PlayerPrefs: cannot read " + file + ": " + e.Message);
-                    }
-                    store = store ?? new Store();
-                    store.floats = store.floats ?? new Dictionary<string, float>();
-                    store.ints = store.ints ?? new Dictionary<string, int>();
-                    store.strings = store.strings ?? new Dictionary<string, string>();
+                    store = File.Exists(file) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(file), options) : new Store();
                 }
                 return store;
             }
@@ -113,12 +100,6 @@ namespace UnityEngine
             return s.floats.ContainsKey(key) || s.ints.ContainsKey(key) || s.strings.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Store s = Current;
@@ -132,15 +113,8 @@ namespace UnityEngine
         public static void Save()
         {
             Store s = Current;
-            try
-            {
-                Directory.CreateDirectory(storeFolder);
-                File.WriteAllText(Path.Combine(storeFolder, "playerprefs.json"), JsonSerializer.Serialize(s, options));
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("PlayerPrefs: cannot write to " + storeFolder + ": " + e.Message);
-            }
+            Directory.CreateDirectory(storeFolder);
+            File.WriteAllText(Path.Combine(storeFolder, "playerprefs.json"), JsonSerializer.Serialize(s, options));
         }
 
         private static void Remove(string key)
