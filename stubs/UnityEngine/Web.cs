@@ -12,7 +12,7 @@ namespace UnityEngine
     /// Reads a file: URL (or a plain path). It completes a few frames after creation; audio files are
     /// decoded then, and an asset bundle is parsed on first access.
     /// </summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private const int Frames = 3;
         private static readonly string[] audioExtensions = { ".wav", ".mp3", ".ogg", ".aif" };
@@ -61,14 +61,9 @@ namespace UnityEngine
             get { return isDone ? failure : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return isDone ? data : null; }
-        }
-
         public string text
         {
-            get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); }
+            get { return isDone && data != null ? Encoding.UTF8.GetString(data).TrimStart('\uFEFF') : string.Empty; }
         }
 
         public AudioClip audioClip
@@ -90,10 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public void Dispose()
-        {
-        }
-
         private void Finish()
         {
             finished = true;
@@ -108,15 +99,7 @@ namespace UnityEngine
                 failure = path + " not found";
                 return;
             }
-            try
-            {
-                data = File.ReadAllBytes(path);
-            }
-            catch (Exception e)
-            {
-                failure = "cannot read " + path + ": " + e.Message;
-                return;
-            }
+            data = File.ReadAllBytes(path);
             string extension = Path.GetExtension(path).ToLowerInvariant();
             if (Array.IndexOf(audioExtensions, extension) >= 0 || AudioDecoder.IsRiff(data))
             {
@@ -245,16 +228,6 @@ namespace UnityEngine
         {
             this.asset = asset;
             this.allAssets = allAssets;
-        }
-
-        public override bool isDone
-        {
-            get { return true; }
-        }
-
-        public override float progress
-        {
-            get { return 1f; }
         }
 
         public Object asset { get; private set; }
