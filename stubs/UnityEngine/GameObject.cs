@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -104,7 +102,7 @@ namespace UnityEngine
         /// Calls the method of that name on every MonoBehaviour of the object, with the value when
         /// the method takes one.
         /// </summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             bool received = false;
             foreach (var b in GetComponents<MonoBehaviour>())
@@ -121,9 +119,8 @@ namespace UnityEngine
                     break;
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
     }
 
     public class Component : Object
@@ -136,7 +133,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -166,7 +162,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentNode;
         internal readonly List<Transform> children = new List<Transform>();
@@ -180,7 +176,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
         public Quaternion rotation { get { return m_Rotation; } set { m_Rotation = value; } }
-        public Quaternion localRotation { get { return m_Rotation; } set { m_Rotation = value; } }
 
         /// <summary>
         /// World position: the parents' positions added up (rotation and scale are not applied).
@@ -195,12 +190,6 @@ namespace UnityEngine
         public Transform root { get { return parentNode == null ? this : parentNode.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public Transform Find(string n)
-        {
-            foreach (var child in children) if (child.name == n) return child;
-            return null;
-        }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {

@@ -50,7 +50,6 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject go)
         {
             go.isAsset = true;
-            go.dontDestroy = true;
             return go;
         }
 

@@ -21,8 +21,6 @@ namespace UnityEngine
             set { var c = this as Component; if (c != null && !(c.gameObject is null)) c.gameObject.name = value; else _name = value; }
         }
 
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-
         #region Unity null checks
         public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -44,10 +42,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f)
         {
             if (obj) Engine.Destroy(obj, t);
-        }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj) Engine.DestroyNow(obj);
         }
         /// <summary>
         /// Keeps the root of the object's hierarchy across scene loads.
@@ -84,17 +78,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, position, rotation, parent);
         }
         #endregion
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var go in Engine.Live())
-            {
-                if (typeof(GameObject) == typeof(T)) return go as T;
-                var c = go.GetComponent(typeof(T));
-                if (c) return c as T;
-            }
-            return null;
-        }
     }
 
     public class ScriptableObject : Object

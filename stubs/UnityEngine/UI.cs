@@ -17,8 +17,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke() { foreach (var l in _listeners.ToArray()) l(); }
     }
 
@@ -26,8 +24,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var l in _listeners.ToArray()) l(arg0); }
     }
 }
@@ -89,7 +85,6 @@ namespace UnityEngine.UI
     [Serializable]
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
         public Sprite disabledSprite;
     }
