@@ -41,7 +41,13 @@ public class AudioTests
         audio.PlaySong(1);
         audio.PlaySong(3);
         audio.PlaySong(-1);
-        Assert.Equal(new[] { "C", "B" }, Played);
+        audio.isShuffle = false;
+        audio.NextSong();
+        audio.NextSong();
+        audio.PlaySong("A");
+        audio.NextSong();
+        Assert.Equal(new[] { "C", "B", "C", "A", "B" }, Played);
+        Assert.Equal((false, 1), (audio.enabled, Game.Count("No loop")));
     }
 
     [Fact]

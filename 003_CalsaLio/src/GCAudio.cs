@@ -121,9 +121,9 @@ namespace CalsaLio
             }
             else
             {
-                // Sequential mode plays the current index and then advances. Past the end, it
-                // wraps to 0 when isLoop is set. Otherwise the component disables itself and
-                // playback stops.
+                // Sequential mode plays the current index, and PlaySong moves it past that song.
+                // Past the end, it wraps to 0 when isLoop is set. Otherwise the component disables
+                // itself and playback stops.
                 if (_playListIndex >= playlist.Count)
                 {
                     if (!isLoop)
@@ -135,7 +135,6 @@ namespace CalsaLio
                     _playListIndex = 0;
                 }
                 PlaySong(playlist[_playListIndex]);
-                _playListIndex++;
             }
 
         }
@@ -146,10 +145,9 @@ namespace CalsaLio
             {
                 PlaylistSource.Stop();
             }
-            // Resyncing the index lets NextSong continue after this item. An item that is not in
-            // the playlist resets the index to 0.
-            _playListIndex = playlist.IndexOf(audioItem);
-            _playListIndex = _playListIndex > -1 ? _playListIndex : 0;
+            // Setting the index past this item lets NextSong continue after it. An item that is
+            // not in the playlist (IndexOf gives -1) resets the index to 0.
+            _playListIndex = playlist.IndexOf(audioItem) + 1;
             Log("Play Song: {0}", audioItem.name);
             PlaylistSource.volume = Mathf.Clamp01(audioItem.volume + playlistVolume);
             PlaylistSource.clip = audioItem.clip;
