@@ -48,6 +48,12 @@ public class AudioTests
         audio.NextSong();
         Assert.Equal(new[] { "C", "B", "C", "A", "B" }, Played);
         Assert.Equal((false, 1), (audio.enabled, Game.Count("No loop")));
+        audio.playlist.Clear();
+        audio.isShuffle = true;
+        audio.PlayPlaylist();
+        Host.Step(2);
+        Assert.False(audio.enabled);
+        Assert.Empty(Game.Errors);
     }
 
     [Fact]

@@ -83,7 +83,7 @@ public class DownloadTests
     }
 
     [Fact]
-    public void BundlesCachedByUrlAndVersionFailuresAsNullUntilUnloaded()
+    public void BundlesCachedByUrlAndVersionFailuresAsNullUntilUnloadedAndAllAssetsByType()
     {
         Fresh();
         GAssetManager.UnloadAssets();
@@ -102,19 +102,25 @@ public class DownloadTests
         var second = got[2];
         Assert.True(second != null && second != first);
         load(missing, 1);
+        load(missing, 1);
         Host.Step(10);
         load(missing, 1);
-        Assert.Equal(new AssetBundle[] { null, null }, got.Skip(3));
+        Assert.Equal(new AssetBundle[] { null, null, null }, got.Skip(3));
         GAssetManager.Unload(url, 1);
         Assert.True(first == null && second != null);
         load(url, 1);
-        Assert.Equal(5, got.Count);
+        Assert.Equal(6, got.Count);
         Host.Step(10);
         GAssetManager.UnloadAssets();
-        Assert.True(second == null && got[5] == null);
+        Assert.True(second == null && got[6] == null);
         load(url, 2);
-        Assert.Equal(6, got.Count);
+        Assert.Equal(7, got.Count);
         GDManager.ClearQueue();
+        GSetting[] settings = null;
+        GAssetManager.LoadAsset<GSetting>(Url("all.json", "{\"assets\":[{\"type\":\"CalsaLio.GSetting\"}]}"), 1, s => settings = s);
+        Host.Step(10);
+        Assert.Single(settings);
+        GAssetManager.UnloadAssets();
     }
 
     [Fact]

@@ -115,7 +115,7 @@ public class FrameworkTests
         GAdsManager.Active(ads);
         GAdsManager.Active<SubAds>();
         GAdsManager.Active(sub);
-        Assert.Equal((0, 1, 1, 0), (ads.on, ads.off, sub.on, sub.off));
+        Assert.Equal((1, 1, 1, 0), (ads.on, ads.off, sub.on, sub.off));
         Assert.Same(sub, GAdsManager.Ads);
         Assert.Equal(1, Game.Count("No Ad Service Is Actived"));
         Assert.Equal(1, Game.Count("Can not active: SubAds"));

@@ -53,9 +53,9 @@ namespace CalsaLio
         }
 
         /// <summary>
-        /// An unregistered service is ignored. The first activation only records the index and does
-        /// not call OnServiceActived. A switch deactivates the old service before it activates the
-        /// new one. Activating the current service again only logs a warning.
+        /// An unregistered service is ignored. The first activation records the index and calls
+        /// OnServiceActived. A switch deactivates the old service before it activates the new one.
+        /// Activating the current service again only logs a warning.
         /// </summary>
         public static void Active(GCAds ads)
         {
@@ -65,6 +65,7 @@ namespace CalsaLio
                 if (_currentAdsIndex < 0)
                 {
                     _currentAdsIndex = i;
+                    _adServices[_currentAdsIndex].OnServiceActived();
                 }
                 else if (_currentAdsIndex != i)
                 {

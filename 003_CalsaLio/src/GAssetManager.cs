@@ -53,14 +53,15 @@ namespace CalsaLio
                 GDHandler downAsset = GDManager.CreateDownload(url, true,version);
                 downAsset.Handler.jobComplete += (isKill) =>
                 {
-                    // A non-empty error stores null, and the callback then receives null.
+                    // A non-empty error stores null, and the callback then receives null. Requests
+                    // made before the download ends share its handler, so each one sets the entry.
                     if (!string.IsNullOrEmpty(downAsset.W3.error))
                     {
-                        _assetBundles.Add(key, null);
+                        _assetBundles[key] = null;
                     }
                     else
                     {
-                        _assetBundles.Add(key, downAsset.W3.assetBundle);
+                        _assetBundles[key] = downAsset.W3.assetBundle;
                     }
                     callback(_assetBundles[key]);
                 };
@@ -146,7 +147,7 @@ namespace CalsaLio
             {
                 yield return null;
             }
-            callback(_request.allAssets as T[]);
+            callback(Array.ConvertAll(_request.allAssets, a => a as T));
         }
         private static IEnumerator Load<T>(string name,AssetBundle asset, Action<T> callback) where T:UnityEngine.Object
         {

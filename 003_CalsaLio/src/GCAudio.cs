@@ -106,7 +106,8 @@ namespace CalsaLio
 
         public void PlayPlaylist()
         {
-            enabled = true;
+            // As at start, an empty playlist stays off: NextSong has no song to pick.
+            enabled = playlist.Count > 0;
         }
 
         public void NextSong()

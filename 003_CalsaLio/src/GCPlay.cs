@@ -12,7 +12,7 @@ namespace CalsaLio
 
         [HideInInspector]
         public GLogLevel logLevel;
-        private static bool _isPrimaryInstance;
+        private bool _isPrimaryInstance;
         /// <summary>
         /// Loaded setting
         /// </summary>
@@ -34,9 +34,13 @@ namespace CalsaLio
 
         private void OnEnable()
         {
-            // Fires OnAppInit on every enable, before Start begins loading the settings.
-            JobCoroutine.Init(this);
-            RaiseEvent(GDEvent.OnAppInit, this);
+            // Fires OnAppInit on every enable of the primary instance, before Start begins loading
+            // the settings. A second one, destroyed at the end of this frame, must not run the jobs.
+            if (_isPrimaryInstance)
+            {
+                JobCoroutine.Init(this);
+                RaiseEvent(GDEvent.OnAppInit, this);
+            }
         }
         private void Start()
         {

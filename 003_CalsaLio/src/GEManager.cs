@@ -68,7 +68,8 @@ public class GEManager<T,H>
 	
 	public static void ClearAll()
 	{
-		ICollection<T> keyColl = _events.Keys;
+		// The keys are copied: on Unity's runtime, writing a value while the keys are enumerated throws.
+		ICollection<T> keyColl = new List<T>(_events.Keys);
 		foreach(T key in keyColl)
 		{
 			_events[key] = null;

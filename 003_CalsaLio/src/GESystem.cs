@@ -64,7 +64,8 @@ public class GESystem
 	
 	public static void ClearAll()
 	{
-		ICollection<GDEvent> keyColl = _events.Keys;
+		// The keys are copied: on Unity's runtime, writing a value while the keys are enumerated throws.
+		ICollection<GDEvent> keyColl = new List<GDEvent>(_events.Keys);
 		foreach(GDEvent key in keyColl)
 		{
 			_events[key] = null;

@@ -189,23 +189,18 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>All assets assignable to T, in an array of element type T.</summary>
+        /// <summary>All assets assignable to T, in an Object array, as Unity's request gives them.</summary>
         public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
         {
             List<Object> found = assets.FindAll(a => a is T);
-            Object[] all = (Object[])Array.CreateInstance(typeof(T), found.Count);
-            found.CopyTo(all);
-            return new AssetBundleRequest(found.Count > 0 ? found[0] : null, all);
+            return new AssetBundleRequest(found.Count > 0 ? found[0] : null, found.ToArray());
         }
 
         /// <summary>The first asset of that name assignable to T.</summary>
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             Object asset = assets.Find(a => a is T && a.name == name);
-            Object[] all = (Object[])Array.CreateInstance(typeof(T), asset == null ? 0 : 1);
-            if (asset != null)
-                all[0] = asset;
-            return new AssetBundleRequest(asset, all);
+            return new AssetBundleRequest(asset, asset == null ? new Object[0] : new[] { asset });
         }
 
         /// <summary>Marks the bundle unloaded; with true the assets it made are destroyed too.</summary>
