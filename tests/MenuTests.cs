@@ -28,6 +28,9 @@ public class MenuTests
         Go("Song", "click Play");
         Go("Menu", "click Back");
         Assert.Equal(2, Game.Count("GCAdmob:Show Ins"));
+        GCManager.Get<SceneLoader>().LoadScene(SceneDefined.Option, false);
+        Go("Option");
+        Assert.True(GCManager.Get<SceneManager>().isEscapeToBack);
         Assert.Empty(Game.Errors);
     }
 
@@ -94,6 +97,9 @@ public class MenuTests
             Go("Song", back == "click Back" ? new[] { "click Pause", "wait 1", back } : new[] { back });
             Go("Menu", back);
         }
+        Go("Option", "click Option");
+        Host.Key("Escape", 30);
+        Go("Menu");
         Assert.False(Host.Quitted);
         Game.Run("key Escape");
         Assert.True(Host.Quitted);

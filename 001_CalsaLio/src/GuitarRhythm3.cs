@@ -34,7 +34,8 @@ public class GuitarRhythm3 : GCService
     private float _smoothTime;
     private float _delayTime;
     private float _deltaMove;
-    private int _lastFrame = 0;
+    private int _lastFrame = -1;
+    private IEnumerator _waitForAnalysis;
 
     public int nodeLive = 0;
 
@@ -125,8 +126,11 @@ public class GuitarRhythm3 : GCService
         }
 
         this._isStarted = false;
-        StopCoroutine(this.WaitForAnalysis(callback));
-        StartCoroutine(this.WaitForAnalysis(callback));
+        // The running wait is stopped through the enumerator it was started with.
+        if (_waitForAnalysis != null)
+            StopCoroutine(_waitForAnalysis);
+        _waitForAnalysis = this.WaitForAnalysis(callback);
+        StartCoroutine(_waitForAnalysis);
     }
 
     private IEnumerator WaitForAnalysis(Action callback)
@@ -159,7 +163,7 @@ public class GuitarRhythm3 : GCService
         ObjectPoolExt.CreatePool(linePrefab, 20);
         this._smoothTime = this.modes[mode];
         this._delayTime = this.destroyDelay[mode];
-        this._lastFrame = 0;
+        this._lastFrame = -1;
         Debug.Log(Time.time + " Start Game In " + inSecond);
 
         StartCoroutine(StartGamePlay(inSecond));
@@ -223,8 +227,8 @@ public class GuitarRhythm3 : GCService
 
         UpdateLines();
 
-        // The end of the song is detected by reaching the last analysed frame.
-        if (rhythmTool.CurrentFrame == rhythmTool.TotalFrames - 1)
+        // The end of the song is detected by reaching the last analysed frame, once per game.
+        if (this._isStarted && rhythmTool.CurrentFrame == rhythmTool.TotalFrames - 1)
         {
             this._isStarted = false;
             RaiseEvent<GameEvents,GuitarRhythm3>(GameEvents.EndPlayGame, this);
@@ -235,12 +239,14 @@ public class GuitarRhythm3 : GCService
     {
         foreach (FrameNode note in this._movinglines)
         {
-            return note;
+            if (note.Freqency == node)
+                return note;
         }
 
         foreach (FrameNode note in this._outLine)
         {
-            return note;
+            if (note.Freqency == node)
+                return note;
         }
 
         return null;

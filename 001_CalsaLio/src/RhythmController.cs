@@ -47,7 +47,7 @@ public class RhythmController : GCService
 
 
     private bool initialized = false;
-    private int _lastFrameIndex = 0;
+    private int _lastFrameIndex = -1;
     private List<FrameNode> _listNodes;
     private Frame[] low;
     private Frame[] mid;
@@ -112,7 +112,7 @@ public class RhythmController : GCService
         IsPaused = false;
 
         _listNodes = new List<FrameNode>();
-        _lastFrameIndex = 0;
+        _lastFrameIndex = -1;
         _startTime = 0;
         rhythmTool.Play();
 
@@ -272,6 +272,7 @@ public class RhythmController : GCService
             node.RecycleInSecond(0);
             _listNodes.Remove(node);
         }
+        _timeOutNodes.Clear();
     }
 
     public FrameNode CreateNode(int frameIndex, FreqBand freqBand)

@@ -40,9 +40,10 @@ public class SceneLoader : GCService
     void LoadingProcess(bool isDone, AsyncOperation async)
     {
         // Only a finished load starts activation, and activation waits on allowSceneActivation.
+        // It runs on the SceneManager, because this overlay is inactive when loading is not shown.
         if (isDone)
         {
-            StartCoroutine(ActiceScene(async));
+            G<SceneManager>().StartCoroutine(ActiceScene(async));
         }
     }
 

@@ -13,13 +13,13 @@ public class SceneManager : GCService
     public System.Action<bool,AsyncOperation> LoadingAsyncEvent;
     public bool isEscapeToBack = true;
     /// <summary>
-    /// GetKey stays true on every frame the key is held, so Back can run on many frames in a row.
+    /// GetKeyDown is true only on the frame the key goes down, so a held Escape goes back once.
     /// </summary>
     void Update()
     {
         // On the quit path Back clears isEscapeToBack, so a held Escape reaches Application.Quit
         // only once.
-        if (Input.GetKey(KeyCode.Escape) && isEscapeToBack)
+        if (Input.GetKeyDown(KeyCode.Escape) && isEscapeToBack)
         {
             Back(true);
         }

@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<AudioSource> audioSources = new List<AudioSource>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<Object> _pendingDestroy = new List<Object>();
         private static readonly List<KeyValuePair<Object, float>> _delayedDestroy = new List<KeyValuePair<Object, float>>();
@@ -334,6 +334,7 @@ namespace UnityEngine
             _coroutines.RemoveAll(c => c.done);
             EndOfFrame();
             linesLastFrame = lines;
+            keysDown.Clear();
         }
 
         private static void EndOfFrame()
@@ -436,7 +437,7 @@ namespace UnityEngine
             _deferred.Clear();
             _deferDepth = 0;
             _pendingLoad = null;
-            keys.Clear();
+            keysDown.Clear();
             frame = lines = linesLastFrame = 0;
             levelName = string.Empty;
             quitted = false;

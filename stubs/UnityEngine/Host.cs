@@ -72,15 +72,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The key is held for one frame.
+        /// The key goes down on the next frame and is held for that many frames (one by default).
         /// </summary>
-        public static bool Key(string name)
+        public static bool Key(string name, int frames = 1)
         {
             KeyCode key;
             if (!Enum.TryParse(name, true, out key)) return false;
-            Engine.keys.Add(key);
-            Step();
-            Engine.keys.Remove(key);
+            Engine.keysDown.Add(key);
+            Step(frames);
             return true;
         }
 

@@ -50,7 +50,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) { return Engine.keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
     }
 
     /// <summary>
