@@ -4,11 +4,6 @@ using CalsaLio;
 
 public class ActionCenter : GCService
 {
-    public ActionCenter()
-    {
-
-    }
-
     /// <summary>
     /// Sends UI Back buttons to SceneManager.Back with its default firstToQuit, so Back on a root
     /// scene quits the app.
@@ -24,7 +19,6 @@ public class ActionCenter : GCService
 
     void OnBackScene(UIEventButton button)
     {
-        GuitarRhythm3 gui = G<GuitarRhythm3>();
         Log("Back.....");
         G<SceneManager>().Back();
     }
