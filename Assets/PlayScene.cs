@@ -232,9 +232,9 @@ public class PlayScene : GCObject
         }
     }
 
-    void OnTapNode(TapButton node)
+    void OnTapNode(TapButton button)
     {
-        int score = node.Score;
+        int score = button.Score;
         // A score of 0 is a miss. The first miss in a row only logs; the second and later
         // consecutive misses count as Bad.
         if (score == 0)
@@ -246,7 +246,7 @@ public class PlayScene : GCObject
             if (_miss > 1)
             {
                 Debug.Log("Bad. Miss too 2 times");
-                node.ShowText(textSprites[0]);
+                button.ShowText(textSprites[0]);
                 GameInfo.numBad++;
             }
             else
@@ -264,17 +264,17 @@ public class PlayScene : GCObject
             // gives 3. The combo reaches the cap of 10 at the 22nd hit.
             int combo = _numberHitted > 3 ? _numberHitted - 2 : 1;
             combo = combo > 1 ? combo / 2 : 1;
-            if (combo > 10)
+            if (combo > GameInfo.MaxCombo)
             {
-                combo = 10;
+                combo = GameInfo.MaxCombo;
             }
             GameInfo.combo = combo;
             // GetComboText also increments the rating counters, so it must run exactly once per
             // successful hit.
-            var str = GetComboText();
-            if (str)
+            var sprite = GetComboText();
+            if (sprite)
             {
-                node.ShowText(str);
+                button.ShowText(sprite);
             }
             // Scoring uses the combo just computed, so the hit that raises the combo already gets
             // the new multiplier.
