@@ -199,7 +199,7 @@ public class RhythmController : GCService
             _lastFrameIndex = i;
         }
 
-        List<FrameNode> lstYreToRecycle = new List<FrameNode>();
+        List<FrameNode> nodesToRecycle = new List<FrameNode>();
 
         foreach (FrameNode line in _listNodes)
         {
@@ -228,7 +228,7 @@ public class RhythmController : GCService
 
             if (line.Y < config.minYToRecycle)
             {
-                lstYreToRecycle.Add(line);
+                nodesToRecycle.Add(line);
             }
 
 
@@ -236,15 +236,14 @@ public class RhythmController : GCService
 
         // Recycling happens after the loop so _listNodes is not changed while it is being
         // enumerated.
-        foreach (var nodeToRecycleY in lstYreToRecycle)
+        foreach (var node in nodesToRecycle)
         {
-            _timeOutNodes.Remove(nodeToRecycleY);
-            nodeToRecycleY.RecycleInSecond(0);
+            _timeOutNodes.Remove(node);
+            node.RecycleInSecond(0);
         }
 
-        int countNode = _listNodes.Count;
         // Walking backwards keeps indexes valid while removing.
-        for (int i = countNode - 1; i >= 0; i--)
+        for (int i = _listNodes.Count - 1; i >= 0; i--)
         {
             //remove line if deactive 
             if (!_listNodes[i].isActiveAndEnabled)

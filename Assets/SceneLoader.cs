@@ -15,13 +15,13 @@ public class SceneLoader : GCService
 
     public Text titleText;
 
-    float _alPha;
+    float _alpha;
 
     protected override void OnAppStart(GCPlay sender)
     {
         // Cached before HideLoading forces the background alpha to 1, keeping the configured alpha
         // as FadeOut's upper bound.
-        _alPha = bg.color.a;
+        _alpha = bg.color.a;
         G<SceneManager>().LoadingAsyncEvent += LoadingProcess;
         HideLoading();
     }
@@ -32,7 +32,7 @@ public class SceneLoader : GCService
         {
             ShowLoading("Loading...");
         }
-        // Escape-to-back is off while loading and is turned back on in ActiceScene.
+        // Escape-to-back is off while loading and is turned back on in ActivateScene.
         G<SceneManager>().isEscapeToBack = false;
         G<SceneManager>().Load(scene,true);
     }
@@ -43,18 +43,18 @@ public class SceneLoader : GCService
         // It runs on the SceneManager, because this overlay is inactive when loading is not shown.
         if (isDone)
         {
-            G<SceneManager>().StartCoroutine(ActiceScene(async));
+            G<SceneManager>().StartCoroutine(ActivateScene(async));
         }
     }
 
     void FadeOut(float percent)
     {
         Color c = bg.color;
-        c.a = percent * _alPha;
+        c.a = percent * _alpha;
         bg.color = c;
     }
 
-    IEnumerator ActiceScene(AsyncOperation async)
+    IEnumerator ActivateScene(AsyncOperation async)
     {
         // Holds the overlay 0.5 s before letting the loaded scene activate.
         yield return new WaitForSeconds(0.5f);
