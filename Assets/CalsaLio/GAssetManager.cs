@@ -141,25 +141,25 @@ namespace CalsaLio
             // Waits until Unity's cache system is ready before loading from the bundle.
             while (!Caching.ready)
                 yield return null;
-            AssetBundleRequest _request = asset.LoadAllAssetsAsync<T>();
-            _request.allowSceneActivation = false;
-            while (!_request.isDone)
+            AssetBundleRequest request = asset.LoadAllAssetsAsync<T>();
+            request.allowSceneActivation = false;
+            while (!request.isDone)
             {
                 yield return null;
             }
-            callback(Array.ConvertAll(_request.allAssets, a => a as T));
+            callback(Array.ConvertAll(request.allAssets, a => a as T));
         }
         private static IEnumerator Load<T>(string name,AssetBundle asset, Action<T> callback) where T:UnityEngine.Object
         {
             while (!Caching.ready)
                 yield return null;
-            AssetBundleRequest _request = asset.LoadAssetAsync<T>(name);
-            _request.allowSceneActivation = false;
-            while (!_request.isDone)
+            AssetBundleRequest request = asset.LoadAssetAsync<T>(name);
+            request.allowSceneActivation = false;
+            while (!request.isDone)
             {
                 yield return null;
             }
-            callback(_request.asset as T);
+            callback(request.asset as T);
         }
 
     }

@@ -48,19 +48,19 @@ public class GDManager
 
 	private static IEnumerator DownloadQueue()
 	{
-		int test = 0;
+		int completed = 0;
 		IsQueueCompleted = false;
 		// Runs until every handler is Completed. An empty list ends at once, and each pass yields
 		// one frame before starting more jobs.
-		while(test < _listDownload.Count && _listDownload.Count > 0)
+		while(completed < _listDownload.Count && _listDownload.Count > 0)
 		{
 			yield return null;
 			ProcessQueue();
-			test = 0;
+			completed = 0;
 			foreach(KeyValuePair<string,GDHandler> dow in _listDownload)
 			{
 				if(dow.Value.State == GDHandler.States.Completed)
-					test ++;
+					completed ++;
 			}
 		}
 	}	
@@ -72,19 +72,19 @@ public class GDManager
 	private static void ProcessQueue()
 	{
 		int processing = 0;
-		GDHandler tempJob = null;
+		GDHandler job = null;
 		foreach(KeyValuePair<string,GDHandler> keyVal in _listDownload)
 		{
-			tempJob = keyVal.Value;
-			if(tempJob.State == GDHandler.States.InProccessing)
+			job = keyVal.Value;
+			if(job.State == GDHandler.States.InProccessing)
 				processing ++;
 			
 			if(processing >= _setting.MaxDownload)
 				break;
 			
-			if(tempJob.State == GDHandler.States.InQueue)
+			if(job.State == GDHandler.States.InQueue)
 			{	
-				tempJob.Download();
+				job.Download();
 				processing ++;
 			}
 		}

@@ -43,7 +43,7 @@ public class GSetting : ScriptableObject
 	
 	public static GSetting LoadLocal()
 	{
-		GSetting setting = Resources.Load<GSetting>("HFrameConfig");
+		GSetting setting = Resources.Load<GSetting>(GCPlay.SettingName);
 		
 		// When the asset is missing, an in-memory instance is returned so callers never get null.
 		if(!setting)

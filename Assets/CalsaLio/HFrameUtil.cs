@@ -109,8 +109,7 @@ namespace CalsaLio
         }
         public static string[] GetAllAssetPaths(string pattern)
         {
-            var files = Directory.GetFiles(Application.dataPath, pattern, SearchOption.AllDirectories);
-            return files;
+            return Directory.GetFiles(Application.dataPath, pattern, SearchOption.AllDirectories);
         }
 
         /// <summary>
