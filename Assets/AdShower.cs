@@ -7,9 +7,9 @@ using CalsaLio;
 public class AdShower
 {
     private int _intersCountdown;
-    public AdShower(int coutdown)
+    public AdShower(int countdown)
     {
-        _intersCountdown = coutdown;
+        _intersCountdown = countdown;
         // The counter starts full, so the first ad comes on call N rather than call 1, except when
         // N is 1.
         _intersCount = _intersCountdown;

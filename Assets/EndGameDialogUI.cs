@@ -28,11 +28,11 @@ public class EndGameDialogUI
 	/// <summary>
 	/// GameInfo.song must be non-null, because its Title is read.
 	/// </summary>
-	public void Update(int completePerent)
+	public void Update(int completePercent)
 	{
 		songTitle.text = GameInfo.song.Title;
 		score.text = "Score: " + GameInfo.score.ToString("N0");
-		completed.text = "Completed:\t" + completePerent.ToString() + "%";
+		completed.text = "Completed:\t" + completePercent.ToString() + "%";
 		success.text = "Success:\t\t" + GameInfo.numHitSuccess.ToString("N0");
 		miss.text = "Miss:\t\t\t" + GameInfo.numHitMiss.ToString("N0");
 		int totalHits = GameInfo.numHitSuccess + GameInfo.numHitMiss;

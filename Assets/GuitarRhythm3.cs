@@ -62,17 +62,17 @@ public class GuitarRhythm3 : GCService
     /// where a note spawns, and the transform itself marks the end. Null entries leave that lane at
     /// zero.
     /// </summary>
-    public void SetPoints(Transform[] pointString)
+    public void SetPoints(Transform[] points)
     {
-        _posBegins = new Vector3[pointString.Length];
-        _posEnds = new Vector3[pointString.Length];
+        _posBegins = new Vector3[points.Length];
+        _posEnds = new Vector3[points.Length];
 
         for (int i = 0; i < _posEnds.Length; i++)
         {
-            if (pointString[i])
+            if (points[i])
             {
-                _posBegins[i] = pointString[i].GetChild(0).position;
-                _posEnds[i] = pointString[i].position;
+                _posBegins[i] = points[i].GetChild(0).position;
+                _posEnds[i] = points[i].position;
             }
         }
     }
@@ -88,14 +88,14 @@ public class GuitarRhythm3 : GCService
 
     private List<FrameNode> _outLine = new List<FrameNode>();
 
-    private FrameNode CreateLine(int index, FreqBand nodeFrame, float onset)
+    private FrameNode CreateLine(int index, FreqBand band, float onset)
     {
-        Vector3 b =  this._posBegins[(int)nodeFrame];
-        Vector3 item = this._posEnds[(int)nodeFrame];
+        Vector3 begin =  this._posBegins[(int)band];
+        Vector3 end = this._posEnds[(int)band];
 
-        GameObject pool = ObjectPoolExt.Spawn(this.linePrefab, base.transform, Vector3.zero, Quaternion.identity);
-        pool.name = nodeFrame.ToString("G") + " Node";
-        pool.transform.position = b;
+        GameObject node = ObjectPoolExt.Spawn(this.linePrefab, transform, Vector3.zero, Quaternion.identity);
+        node.name = band.ToString("G") + " Node";
+        node.transform.position = begin;
         return null;
     }
 
@@ -103,12 +103,12 @@ public class GuitarRhythm3 : GCService
     /// Per-lane cooldown. It adds frame time and returns true once the lane's delay is reached,
     /// then resets. With a delay of 0.5 at 60 fps that is about 30 calls.
     /// </summary>
-    private bool CanCreate(int noteIndix)
+    private bool CanCreate(int noteIndex)
     {
-        _countTime[noteIndix] += Time.deltaTime;
-        if (_countTime[noteIndix] >= delayCreateLineTime[noteIndix])
+        _countTime[noteIndex] += Time.deltaTime;
+        if (_countTime[noteIndex] >= delayCreateLineTime[noteIndex])
         {
-            _countTime[noteIndix] = 0;
+            _countTime[noteIndex] = 0;
             return true;
         }
         return false;
@@ -235,17 +235,17 @@ public class GuitarRhythm3 : GCService
         }
     }
 
-    public FrameNode GetHitLine(FreqBand node)
+    public FrameNode GetHitLine(FreqBand band)
     {
         foreach (FrameNode note in this._movinglines)
         {
-            if (note.Freqency == node)
+            if (note.Freqency == band)
                 return note;
         }
 
         foreach (FrameNode note in this._outLine)
         {
-            if (note.Freqency == node)
+            if (note.Freqency == band)
                 return note;
         }
 
