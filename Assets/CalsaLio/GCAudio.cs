@@ -218,11 +218,11 @@ namespace CalsaLio
 
         public void PlaySound(string name)
         {
-            foreach (var songItem in sounds)
+            foreach (var soundItem in sounds)
             {
-                if (songItem.name == name)
+                if (soundItem.name == name)
                 {
-                    PlaySound(songItem);
+                    PlaySound(soundItem);
                     return;
                 }
             }
